@@ -1,0 +1,20 @@
+using System;
+
+namespace Example
+{
+    /// <summary>
+    /// Does what a COM client does: creates BarcodeCam.IBarcode, reads a barcode and prints it.
+    /// Start it from its output folder, where BarcodeCam.dll lies.
+    /// </summary>
+    class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            BarcodeCam.IBarcode oBarcode = new BarcodeCam.IBarcode();
+            oBarcode.MostraCapturaBarra();
+            Console.WriteLine(oBarcode.RetornoBarra);
+            oBarcode.Dispose();
+        }
+    }
+}
