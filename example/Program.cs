@@ -4,7 +4,6 @@ namespace Example
 {
     /// <summary>
     /// Does what a COM client does: creates BarcodeCam.IBarcode, reads a barcode and prints it.
-    /// Start it from its output folder, where BarcodeCam.dll lies.
     /// </summary>
     class Program
     {

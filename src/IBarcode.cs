@@ -29,7 +29,7 @@ namespace BarcodeCam
 
         Criador_de_Objetos oCriaObj = new Criador_de_Objetos();
 
-        Assembly assembly = Assembly.LoadFrom("BarcodeCam.dll");
+        Assembly assembly = Assembly.GetExecutingAssembly();
 
         Timer timer1 = new Timer();
 
@@ -60,7 +60,7 @@ namespace BarcodeCam
         /// cause overlapping ticks.
         /// </summary>
         private void timer1_Tick (object sender, EventArgs e) {
-            // bExit is set once the dialog has returned OK, so any tick still queued shuts down
+            // bExit is set once the dialog has returned, so any tick still queued shuts down
             // instead of capturing.
             if (bExit)
         	{
@@ -76,7 +76,7 @@ namespace BarcodeCam
                     {
                         // Reduce the image to speed up image processing
                         Size Tamanho = new Size(1024, 768);
-                        Bitmap imgReduced = new Bitmap(GetThumbnailImage(captureImage, Tamanho));
+                        Bitmap imgReduced = (Bitmap) GetThumbnailImage(captureImage, Tamanho);
                         
                         // Carrega lista de barras localizadas na imagem
                         System.Collections.ArrayList lstDecodePdfLines = new System.Collections.ArrayList();
@@ -88,6 +88,7 @@ namespace BarcodeCam
                         // Quanto menor o numero, mais detalhes sao analizados
                         int iSkip = 100;
                         BarcodeImage.FullScanPage(ref lstDecodePdfLines, imgReduced, iSkip);
+                        imgReduced.Dispose ();
 						
                         // Verifica se houvew leitura de codigo de barras, por meio do controle de Stop foi definido para nao localizar codigo de barras duplicados.
                         if (lstDecodePdfLines.Count > 0)
@@ -170,6 +171,10 @@ namespace BarcodeCam
                                 "MostraCapturaBarra()", 
                                 "Inicio");
 
+                // A call on an instance that has read before starts afresh.
+                bExit = false;
+                RetornoBarra = "";
+
                 // This message box is modal, so the camera does not start until it is dismissed.
                 MessageBox.Show("Caminho Log: " + cLog.Filename.ToString());
 
@@ -194,6 +199,8 @@ namespace BarcodeCam
             	btnStop.DialogResult = DialogResult.OK;
 
             	oForm.KeyDown += form_keypress;
+            	// An earlier call disposed its timer, so each call ticks on a new one.
+            	timer1 = new Timer ();
             	timer1.Tick += timer1_Tick;
 
             	// Add all controls on form
@@ -235,8 +242,8 @@ namespace BarcodeCam
 	    	{
             	    dlgResult = oForm.ShowDialog();
 
-            	    // If accept button was pressed then ..
-            	    if (dlgResult == DialogResult.OK)
+            	    // Accepted (OK) or closed with the title-bar close box (Cancel): capture is released.
+            	    if (dlgResult == DialogResult.OK || dlgResult == DialogResult.Cancel)
     	    	    {
             		Stop ();
             		GC.Collect ();
@@ -310,6 +317,8 @@ namespace BarcodeCam
 	    		oForm.Dispose();
     		}
         	// ---------------------------
+        	// Once disposed, the finalizer has nothing left to release.
+        	GC.SuppressFinalize (this);
 	}
 
         /// <summary>
@@ -363,6 +372,7 @@ namespace BarcodeCam
             // The whole source is drawn into the new rectangle, so the scaling is done entirely by
             // this call.
             gfxThumbnail.DrawImage(imgToResize, rectImage, 0, 0, nOriginalWidth, nOriginalHeight, GraphicsUnit.Pixel);
+            gfxThumbnail.Dispose ();
 
             return bmpThumbnail;
         }

@@ -17,8 +17,8 @@ public class IBarcodeTests
 
     public IBarcodeTests()
     {
-        // IBarcode loads BarcodeCam.dll from the current folder.
-        Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        // A COM host's working folder is not the one that holds BarcodeCam.dll.
+        Environment.CurrentDirectory = Path.GetTempPath();
     }
 
     // A 640x480 white frame with a Code 128 barcode near its top left corner, or blank.
@@ -47,9 +47,9 @@ public class IBarcodeTests
         Environment.SetEnvironmentVariable("CAPTURE_FRAMES", sFolder);
     }
 
-    // Runs MostraCapturaBarra as the operator does: dismisses the log message box, and presses
-    // btnStop when bPressStop is set. Returns what the call added to the log.
-    string Run(IBarcode oBarcode, bool bPressStop)
+    // Runs MostraCapturaBarra as the operator does: dismisses the log message box, and does
+    // oOperate, when given, to the window. Returns what the call added to the log.
+    string Run(IBarcode oBarcode, Action<Form> oOperate)
     {
         string sBefore = File.Exists(sLog) ? File.ReadAllText(sLog) : "";
         Timer oOperator = new Timer { Interval = 300 };
@@ -59,8 +59,8 @@ public class IBarcodeTests
             {
                 if (oForm.Name != "frmWebCam")
                     oForm.DialogResult = DialogResult.OK;
-                else if (bPressStop)
-                    ((Button)oForm.Controls["btnStop"]).PerformClick();
+                else if (oOperate != null)
+                    oOperate(oForm);
             }
         };
         oOperator.Start();
@@ -75,20 +75,37 @@ public class IBarcodeTests
         Camera(null, "BC-12345");
         IBarcode oBarcode = new IBarcode();
 
-        Assert.Contains("MostraCapturaBarra() Inicio", Run(oBarcode, false));
+        Assert.Contains("MostraCapturaBarra() Inicio", Run(oBarcode, null));
         Assert.Equal("BC-12345", oBarcode.RetornoBarra);
+
+        // A second call on the same object reads afresh, the first code it sees.
+        Camera(null, "BC-2", "BC-3");
+        Run(oBarcode, null);
+        Assert.Equal("BC-2", oBarcode.RetornoBarra);
         oBarcode.Stop();
         oBarcode.Dispose();
     }
 
     [Fact]
-    public void StopButtonCancels()
+    public void StopButtonAndCloseBoxCancel()
     {
-        Camera(null, null);
+        Camera(null, "BC-1");
         IBarcode oBarcode = new IBarcode();
+        Run(oBarcode, null);
 
-        Run(oBarcode, true);
+        // Cancelled after a read, the earlier code is not handed back.
+        Camera(null, null);
+        Run(oBarcode, oForm => ((Button)oForm.Controls["btnStop"]).PerformClick());
         Assert.Equal("", oBarcode.RetornoBarra);
+
+        // Closed with the title-bar close box, capture stops too.
+        Run(oBarcode, oForm => oForm.Close());
+        Assert.Equal("", oBarcode.RetornoBarra);
+        int iFrames = 0;
+        oBarcode.CaptureInfo.FrameCaptureComplete += oFrame => iFrames++;
+        for (DateTime dateEnd = DateTime.Now.AddSeconds(0.5); DateTime.Now < dateEnd; )
+            Application.DoEvents();
+        Assert.Equal(0, iFrames);
         oBarcode.Dispose();
     }
 
@@ -98,7 +115,7 @@ public class IBarcodeTests
         Environment.SetEnvironmentVariable("CAPTURE_FRAMES", null);
         IBarcode oBarcode = new IBarcode();
 
-        Assert.Matches(@"MostraCapturaBarra\(\)_Catch: \S", Run(oBarcode, false));
+        Assert.Matches(@"MostraCapturaBarra\(\)_Catch: \S", Run(oBarcode, null));
         Assert.Equal("", oBarcode.RetornoBarra);
     }
 
