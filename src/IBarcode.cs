@@ -47,11 +47,11 @@ namespace BarcodeCam
         private Image captureImage = null;
         public string RetornoBarra = "";
 
-        private static bool b;
+        private static bool bCheckForIllegalCrossThreadCalls;
         public static bool CheckForIllegalCrossThreadCalls
         {
-            get { return b; }
-            set { b = value; }
+            get { return bCheckForIllegalCrossThreadCalls; }
+            set { bCheckForIllegalCrossThreadCalls = value; }
         }
 
         /// <summary>
@@ -267,14 +267,14 @@ namespace BarcodeCam
     	    	    }
             	}
             }
-            catch (Exception e_vir)
+            catch (Exception ex)
             {
                 GC.Collect ();
 
-                Version oversion_1 = assembly.GetName().Version;
-                cLog.Componente("BarcodeCam.dll v." + oversion_1.ToString(), 
+                Version oversion = assembly.GetName().Version;
+                cLog.Componente("BarcodeCam.dll v." + oversion.ToString(), 
                                 "MostraCapturaBarra()_Catch:", 
-                                e_vir.Message.ToString());
+                                ex.Message.ToString());
             }
 
         }
