@@ -81,9 +81,6 @@ namespace BarcodeCam
                         // Carrega lista de barras localizadas na imagem
                         System.Collections.ArrayList lstDecodePdfLines = new System.Collections.ArrayList();
 
-                        DateTime dateInicio;
-                        dateInicio = DateTime.Now;
-
                         // Resolucao em que a barra sera buscada na imagem
                         // Quanto menor o numero, mais detalhes sao analizados
                         int iSkip = 100;
@@ -93,8 +90,6 @@ namespace BarcodeCam
                         // Verifica se houvew leitura de codigo de barras, por meio do controle de Stop foi definido para nao localizar codigo de barras duplicados.
                         if (lstDecodePdfLines.Count > 0)
                         {
-                            System.Collections.ArrayList lstAux = new System.Collections.ArrayList();
-
                             // Only the first decoded barcode is kept, even when the scan finds
                             // several.
                             RetornoBarra = lstDecodePdfLines[0].ToString();
@@ -212,8 +207,7 @@ namespace BarcodeCam
             	// The first step is to look for a video capture device
             	CamContainer = new Filters();
 
-            	int iTotalDevices = CamContainer.VideoInputDevices.Count;
-	            // The first video input device is always used, whatever iTotalDevices reports.
+	            // The first video input device is always used.
 	            Camera = CamContainer.VideoInputDevices[0];
 
             	// The second major step is to build a capture graph to preview and capture video.
