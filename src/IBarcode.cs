@@ -324,10 +324,8 @@ namespace BarcodeCam
             int nImageWidth = ThumbSize.Width;
             int nImageHeight = ThumbSize.Height;
 
-            Image imgToResize = OriginalImage;
-
-            int nOriginalWidth = imgToResize.Width;
-            int nOriginalHeight = imgToResize.Height;
+            int nOriginalWidth = OriginalImage.Width;
+            int nOriginalHeight = OriginalImage.Height;
             int nNewThumbnailWidth = nImageWidth;
             int nNewThumbnailHeight = nImageWidth;
       
@@ -365,7 +363,7 @@ namespace BarcodeCam
 
             // The whole source is drawn into the new rectangle, so the scaling is done entirely by
             // this call.
-            gfxThumbnail.DrawImage(imgToResize, rectImage, 0, 0, nOriginalWidth, nOriginalHeight, GraphicsUnit.Pixel);
+            gfxThumbnail.DrawImage(OriginalImage, rectImage, 0, 0, nOriginalWidth, nOriginalHeight, GraphicsUnit.Pixel);
             gfxThumbnail.Dispose ();
 
             return bmpThumbnail;
